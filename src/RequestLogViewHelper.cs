@@ -40,7 +40,7 @@ namespace QuaraNo.Cms.RequestLogging
 
             }
 
-            switch (model.Grouping ?? RequestLogGrouping.List)
+            switch (model.Grouping ?? RequestLogGrouping.Default)
             {
                 case RequestLogGrouping.Visitors:
                     return RequestOverviewVisited(entityHelper, model, query);
