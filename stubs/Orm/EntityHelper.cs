@@ -64,11 +64,16 @@ public class EntityHelper : IDisposable
         var key = EntityBase.PrimaryKeys[entity.Table];
         var fields = entity.Changed.ToList();
         var parameters = fields.Select((field, i) => new KeyValuePair<string, object>("@v" + i, entity.Values[field])).ToList();
-        var sql = $"UPDATE {entity.Table} SET {string.Join(", ", fields.Select((field, i) => $"{field} = @v{i}"))} WHERE {key} = @key";
+        string sql;
         if (entity.IsNew)
+        {
             sql = $"INSERT INTO {entity.Table} ({string.Join(", ", fields)}) VALUES ({string.Join(", ", parameters.Select(p => p.Key))}); SELECT last_insert_rowid()";
+        }
         else
+        {
+            sql = $"UPDATE {entity.Table} SET {string.Join(", ", fields.Select((field, i) => $"{field} = @v{i}"))} WHERE {key} = @key";
             parameters.Add(new("@key", entity.Values[key]));
+        }
         var id = Command(sql, parameters).ExecuteScalar();
         if (entity.IsNew && !entity.Values.ContainsKey(key)) entity.Values[key] = id;
         entity.IsNew = false;
@@ -111,7 +116,8 @@ public class EntityHelper : IDisposable
     internal static object ToType(object value, Type type)
     {
         type = Nullable.GetUnderlyingType(type) ?? type;
-        if (value is null or DBNull || type.IsInstanceOfType(value)) return value is DBNull ? null : value;
+        if (value is null or DBNull) return null;
+        if (type.IsInstanceOfType(value)) return value;
         if (type.IsEnum) return Enum.ToObject(type, value);
         if (type == typeof(DateTime)) return DateTime.Parse((string)value, CultureInfo.InvariantCulture);
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

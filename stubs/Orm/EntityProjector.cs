@@ -30,11 +30,14 @@ public class EntityProjector<T> where T : new()
 
     internal IEnumerable<iEntityField> KeyFields() => _map.Any(m => m.Key) ? _map.Where(m => m.Key).Select(m => m.Field) : Fields();
 
-    public List<T> Merge(EntityHelper helper, Query query) => helper.Rows(query, query.Fields).Select(row =>
+    public List<T> Merge(EntityHelper helper, Query query)
     {
-        var item = new T();
-        foreach (var (property, field, _) in _map)
-            property.SetValue(item, EntityHelper.ToType(row[query.Fields.FindIndex(f => f.Sql == field.Sql)], property.PropertyType));
-        return item;
-    }).ToList();
+        var columns = _map.Select(m => (m.Property, Index: query.Fields.FindIndex(f => f.Sql == m.Field.Sql))).ToList();
+        return helper.Rows(query, query.Fields).Select(row =>
+        {
+            var item = new T();
+            foreach (var (property, index) in columns) property.SetValue(item, EntityHelper.ToType(row[index], property.PropertyType));
+            return item;
+        }).ToList();
+    }
 }
