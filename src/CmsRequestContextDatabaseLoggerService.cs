@@ -21,7 +21,7 @@ public class CmsRequestContextDatabaseLoggerService : CmsRequestLogger, IDisposa
     public readonly IHttpContextAccessor HttpContextAccessor;
     public readonly CmsRequestLoggerUniqueIdService UniqueIdService;
 
-    private System.Lazy<bool> _primaryKeySchemaUpdateAllowed = new(() =>
+    private System.Lazy<bool> _primaryKeyUpdateAllowed = new(() =>
      {
          using EntityHelper helper = EntityHelper.Create();
          return helper.Provider.Features?.PrimaryKeyUpdateAllowed ?? false;
@@ -78,23 +78,23 @@ public class CmsRequestContextDatabaseLoggerService : CmsRequestLogger, IDisposa
 
             if (request != null)
             {
-                var jj = request.RemoteIPAddres();
+                var remoteAddress = request.RemoteIPAddres();
                 _requestLoggerModel.Hostname = request.GetHostname();
                 _requestLoggerModel.Url = request.Uri()?.PathAndQuery;
                 _requestLoggerModel.Referrer = request.Referer()?.ToString();
                 _requestLoggerModel.Method = request?.Method.To<HttpMethod?>();
 
-                _requestLoggerModel.Proxy = jj.behindProxy;
-                switch (jj.address?.AddressFamily)
+                _requestLoggerModel.Proxy = remoteAddress.behindProxy;
+                switch (remoteAddress.address?.AddressFamily)
                 {
                     case System.Net.Sockets.AddressFamily family when family == System.Net.Sockets.AddressFamily.InterNetwork:
                         {
-                            _requestLoggerModel.IPv4 = jj.address.ToInt32();
+                            _requestLoggerModel.IPv4 = remoteAddress.address.ToInt32();
                         }
                         break;
                     case System.Net.Sockets.AddressFamily family:
                         {
-                            Logger.LogDebug($"Unhandled IP address: {jj.address.AddressFamily}");
+                            Logger.LogDebug($"Unhandled IP address: {remoteAddress.address.AddressFamily}");
                         }
                         break;
                 }
@@ -111,7 +111,7 @@ public class CmsRequestContextDatabaseLoggerService : CmsRequestLogger, IDisposa
         {
             lock (this)
             {
-                if (_primaryKeySchemaUpdateAllowed.Value)
+                if (_primaryKeyUpdateAllowed.Value)
                 {
                     return _RequestLogEntity ??= new RequestLogEntity()
                     {

@@ -13,7 +13,7 @@ public class CmsRequestLoggingController : CmsRequestContextControllerBase, ICms
 
   public const string RequestLogView = "~/Views/CmsRequestLogging/RequestLog.cshtml";
 
-  public CmsRequestLoggingController(CmsRequestContext requestContest, RequestLogViewHelper requestLogViewHelper) : base(requestContest)
+  public CmsRequestLoggingController(CmsRequestContext requestContext, RequestLogViewHelper requestLogViewHelper) : base(requestContext)
   {
     RequestLogViewHelper = requestLogViewHelper;
   }
