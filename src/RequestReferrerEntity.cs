@@ -1,12 +1,11 @@
 using System;
-using System.Linq.Expressions;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.RequestLogging
 {
     public class RequestReferrerEntity : EntityBase
     {
-        public RequestReferrerEntity() : base(EntityFieldsBase<RequestReferrerFields>.Table)
+        public RequestReferrerEntity() : base(RequestReferrerFields.Table)
         {
         }
 

@@ -1,12 +1,11 @@
 using System;
-using System.Linq.Expressions;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.RequestLogging
 {
     public class RequestUrlEntity : EntityBase
     {
-        public RequestUrlEntity() : base(EntityFieldsBase<RequestUrlFields>.Table)
+        public RequestUrlEntity() : base(RequestUrlFields.Table)
         {
         }
 

@@ -20,7 +20,7 @@ namespace QuaraNo.Cms.RequestLogging
         public static EntityField Id { get; private set; }
 
         [EntityFieldIndex(Name = "ix_url")]
-        [EntityFieldDescription(Name = "url", FieldType = typeof(string), Length = 400)]
+        [EntityFieldDescription(Name = "url", FieldType = typeof(string), Length = Maxlength.Url)]
         public static EntityField Url { get; private set; }
 
         [EntityFieldLastModifiedIndex]

@@ -6,7 +6,7 @@ namespace QuaraNo.Cms.RequestLogging
 {
     public class UseragentEntity : EntityBase
     {
-        public UseragentEntity() : base(EntityFieldsBase<UseragentFields>.Table)
+        public UseragentEntity() : base(UseragentFields.Table)
         {
         }
 
