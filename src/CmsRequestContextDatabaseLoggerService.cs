@@ -58,7 +58,7 @@ public class CmsRequestContextDatabaseLoggerService : CmsRequestLogger, IDisposa
     }
     public virtual void Set()
     {
-        var data = this.RequestLog;
+        _ = RequestLog;
     }
 
     protected virtual CmsRequestLoggerModel _requestLoggerModel { get; set; }
@@ -82,17 +82,17 @@ public class CmsRequestContextDatabaseLoggerService : CmsRequestLogger, IDisposa
                 _requestLoggerModel.Hostname = request.GetHostname();
                 _requestLoggerModel.Url = request.Uri()?.PathAndQuery;
                 _requestLoggerModel.Referrer = request.Referer()?.ToString();
-                _requestLoggerModel.Method = request?.Method.To<HttpMethod?>();
+                _requestLoggerModel.Method = request.Method.To<HttpMethod?>();
 
                 _requestLoggerModel.Proxy = remoteAddress.behindProxy;
                 switch (remoteAddress.address?.AddressFamily)
                 {
-                    case System.Net.Sockets.AddressFamily family when family == System.Net.Sockets.AddressFamily.InterNetwork:
+                    case System.Net.Sockets.AddressFamily.InterNetwork:
                         {
                             _requestLoggerModel.IPv4 = remoteAddress.address.ToInt32();
                         }
                         break;
-                    case System.Net.Sockets.AddressFamily family:
+                    case System.Net.Sockets.AddressFamily:
                         {
                             Logger.LogDebug($"Unhandled IP address: {remoteAddress.address.AddressFamily}");
                         }
